@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class VascoScript1 : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}
