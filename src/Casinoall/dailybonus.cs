@@ -24,6 +24,9 @@ public class dailybonus : MonoBehaviour {
 	void Start () {
         BuySoundSource = SetUpEngineAudioSource(BuySound, 0.5f);
 		SetThisActive = false;
+		if(!PlayerPrefs.HasKey("FirstDay")){
+			PlayerPrefs.SetInt("FirstDay", System.DateTime.Now.DayOfYear);
+		}
 		for(int i=1; i<=7; i++){
 			if(PlayerPrefs.GetInt("FirstDay") + i == System.DateTime.Now.DayOfYear && PlayerPrefs.GetInt("DailyReward") == i-1){
 				PlayerPrefs.SetInt("DailyReward", PlayerPrefs.GetInt("DailyReward") + 1);

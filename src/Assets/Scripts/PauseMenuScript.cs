@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using WelnoliaLoadingScreen;
 
 public class PauseMenuScript : MonoBehaviour {
 
@@ -64,6 +65,11 @@ public class PauseMenuScript : MonoBehaviour {
                             GameObject.Find("ScoreCounterScript").GetComponent<score_counter>().enabled = false;
                         }
                     }
+                }
+
+                if (hit.transform.name == "Skip_btn") {
+                    AYS.SetActive(true);
+                    SkipButtonPressed = true;
                 }
 
                 if (hit.transform.name == "AYS_Yes" && SkipButtonPressed == true) {

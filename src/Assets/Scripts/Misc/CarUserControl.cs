@@ -1088,6 +1088,8 @@ public class CarUserControl : MonoBehaviour
 	
     public void LightSwitch()
     {
+        LightsOn = !LightsOn;
+        TempLight.SetActive(LightsOn);
     }
 
 	

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MenuSettings : MonoBehaviour
+{
+	public bool RandomLevels;
+	public bool ChooseLevelInGame;
+}
