@@ -25,6 +25,9 @@ namespace UnityEngine
 			Resources.assets[path] = asset;
 		}
 
+		// Finds a scene object by name, inactive ones too.
+		public static GameObject Find(string name) => Scene.objects.FirstOrDefault(g => g.name == name);
+
 		public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Scene.Step(); }
 
 		public static void PressKey(KeyCode key) => Input.keysDown.Add(key);

@@ -98,9 +98,12 @@ namespace UnityEngine
 					ey = Mathf.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
 					ez = 0;
 				}
-				return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360), Mathf.Repeat(ey * Mathf.Rad2Deg, 360), Mathf.Repeat(ez * Mathf.Rad2Deg, 360));
+				return new Vector3(Positive(ex * Mathf.Rad2Deg), Positive(ey * Mathf.Rad2Deg), Positive(ez * Mathf.Rad2Deg));
 			}
 		}
+
+		// 0..360, as Unity reads angles back; a hair below zero stays below it.
+		static float Positive(float deg) => deg < -0.0057f ? deg + 360 : deg > 359.9943f ? deg - 360 : deg;
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
 			a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

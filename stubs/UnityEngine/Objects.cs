@@ -68,6 +68,7 @@ namespace UnityEngine
 		public Component AddComponent(Type t) => Scene.Add((Component)Activator.CreateInstance(t), this);
 		public T GetComponent<T>() where T : class => GetComponent(typeof(T)) as T;
 		public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
+		public T[] GetComponents<T>() where T : class => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		public T[] GetComponentsInChildren<T>() where T : Component => transform.Subtree().SelectMany(tr => tr.gameObject.components.OfType<T>()).ToArray();
 
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();

@@ -173,20 +173,18 @@ namespace UnityEngine
 	public class GUITexture : Behaviour { public Texture texture; public Color color = Color.white; }
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public class AnimationState { public string name; public float speed = 1, time; public WrapMode wrapMode; }
+	public class AnimationState { public string name; public float speed = 1, time; public bool enabled; public WrapMode wrapMode; }
 
-	public class Animation : Behaviour
+	public class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		string playing;
 		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 		public AnimationState this[string name] => states.TryGetValue(name, out AnimationState s) ? s : states[name] = new AnimationState { name = name };
-		public bool Play(string name) { _ = this[name]; playing = name; return true; }
-		public bool Play() => playing != null;
-		public bool IsPlaying(string name) => playing == name;
-		public bool isPlaying => playing != null;
-		public void Stop() => playing = null;
+		public bool Play(string name) { Stop(); this[name].enabled = true; return true; }
+		public bool IsPlaying(string name) => states.TryGetValue(name, out AnimationState s) && s.enabled;
+		public bool isPlaying => states.Values.Any(s => s.enabled);
+		public void Stop() { foreach (AnimationState s in states.Values) s.enabled = false; }
+		public System.Collections.IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
 	}
 
 	public class AudioClip : Object { public float length; }
