@@ -128,7 +128,7 @@ public static class Level
 
 		// The locked car to steal: the mission car of the tutorial, parked as SpawnDrivableCar parks one.
 		GameObject mission = Car(7);
-		mission.name = "Car_7";
+		mission.name = "Car_7(Clone)";
 		mission.transform.position = new Vector3(-2, -7, 8);
 		UnityEngine.Object.Destroy(mission.GetComponent<Rigidbody>());
 		Park(mission);

@@ -107,7 +107,7 @@ public class Player
 		if (go == null || go.GetComponent<Collider>() == null) { Console.WriteLine(name + " is not on screen"); return; }
 		Vector3 p = ScreenPoint(go);
 		Host.Click(p);
-		if (Reaches(go, p) && Clicks.ContainsKey(name)) Clicks[name]();
+		if (Reaches(go, p) && Clicks.ContainsKey(name)) Handle(Clicks[name]);
 		Step();
 	}
 
@@ -122,8 +122,15 @@ public class Player
 			// The finger goes down on the wheel's top; `touch X Y` turns it, `let` lifts the finger.
 			if (down) Host.Touch(new Vector2(p.x, p.y + 90)); else Host.Untouch();
 		}
-		Presses[name](down);
+		Handle(() => Presses[name](down));
 		Step();
+	}
+
+	// An exception in a handler is logged and the game goes on, as in Unity.
+	static void Handle(Action handler)
+	{
+		try { handler(); }
+		catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
 	}
 
 	void Call(string arg)
@@ -135,7 +142,7 @@ public class Player
 		Component target = go == null ? null : go.GetComponents<Component>().FirstOrDefault(c => (m = c.GetType().GetMethod(rest[0])) != null && m.GetParameters().Length == rest.Length - 1);
 		if (target == null) { Console.WriteLine("nothing to call: " + arg); return; }
 		object[] args = m.GetParameters().Select((p, i) => Convert.ChangeType(rest[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-		m.Invoke(target, args);
+		Handle(() => m.Invoke(target, args));
 		Step();
 	}
 
@@ -144,6 +151,7 @@ public class Player
 		GameObject go = Named(name);
 		if (go == null) { Console.WriteLine(name + " is not in the scene"); return; }
 		var parts = new List<string> { go.name + (go.activeInHierarchy ? ": shown" : ": hidden"), "pos " + go.transform.position, "rot " + go.transform.eulerAngles };
+		if (go.transform.parent != null) parts.Add("local " + go.transform.localPosition);
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is UILabel l) parts.Add("label \"" + l.text + "\"");

@@ -25,8 +25,8 @@ namespace UnityEngine
 			Resources.assets[path] = asset;
 		}
 
-		// Finds a scene object by name, inactive ones too.
-		public static GameObject Find(string name) => Scene.objects.FirstOrDefault(g => g.name == name);
+		// Finds a scene object by name or path, inactive ones too.
+		public static GameObject Find(string name) => GameObject.Find(name, false);
 
 		public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Scene.Step(); }
 

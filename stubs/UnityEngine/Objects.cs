@@ -79,12 +79,14 @@ namespace UnityEngine
 
 		public void SendMessage(string method, object value = null) => Scene.Send(this, method, value);
 
-		public static GameObject Find(string name)
+		public static GameObject Find(string name) => Find(name, true);
+
+		internal static GameObject Find(string name, bool activeOnly)
 		{
 			string[] path = name.Split('/');
 			foreach (GameObject go in Scene.objects)
 			{
-				if (go.name != path[path.Length - 1] || !go.activeInHierarchy) continue;
+				if (go.name != path[path.Length - 1] || activeOnly && !go.activeInHierarchy) continue;
 				Transform t = go.transform;
 				bool ok = true;
 				for (int i = path.Length - 2; i >= 0 && ok; i--) { t = t.parent; ok = t != null && t.name == path[i]; }
