@@ -320,7 +320,7 @@ public class WheelOfFortune : MonoBehaviour {
 		if(ActivatedPiece == 2){
 			Debug.Log("Price: " + ActivatedPiece);
 			PlayerPrefs.SetInt("IAP_LoseCops", PlayerPrefs.GetInt("IAP_LoseCops") + 1);
-			WinTXT.GetComponent<UILabel>().text = "You have won 1500 coins!";
+			WinTXT.GetComponent<UILabel>().text = "You have won a lose cops!";
 		}
 				
 		if(ActivatedPiece == 3){

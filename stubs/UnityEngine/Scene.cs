@@ -198,8 +198,10 @@ namespace UnityEngine
 			}
 		}
 
+		// Unloading the scene destroys all it holds.
 		internal static void Clear()
 		{
+			foreach (MonoBehaviour mb in objects.SelectMany(go => go.components).OfType<MonoBehaviour>().ToList()) if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear();
 			destroyQueue.Clear();

@@ -95,6 +95,7 @@ public class MainCarScript : MonoBehaviour
         HCS = GameObject.Find("UI Root").GetComponent<HUD_CameraScript>();
         PCFW = this.transform.Find("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>();
         PlayerPrefs.SetInt("ActivateFlashBack", 0);
+        PlayerPrefs.SetInt("PopOpen", 0);
          GameObject CarMaterialParent = GameObject.Find("CAR_MATERIALS");
         GameSettings = GameObject.Find("GAME_SETTINGS");
         LevelObjects = GameObject.Find("LevelObjects");
