@@ -37,10 +37,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), hi = -lo;
+				Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), hi = -lo, at = transform.position, scale = transform.lossyScale;
+				Quaternion r = transform.rotation;
 				for (int i = 0; i < 8; i++)
 				{
-					Vector3 p = transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
+					Vector3 p = at + r * Vector3.Scale(scale, center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
 					lo = Vector3.Min(lo, p); hi = Vector3.Max(hi, p);
 				}
 				return new Bounds((lo + hi) * 0.5f, hi - lo);
@@ -128,13 +129,15 @@ namespace UnityEngine
 					rb.transform.position += rb.velocity * Time.deltaTime;
 
 			List<Collider> solids = Solids();
+			var box = solids.ToDictionary(c => c, c => c.bounds);
+			var body = solids.ToDictionary(c => c, c => c.attachedRigidbody);
 			var now = new HashSet<(Collider, Collider)>();
-			foreach (Collider a in solids.Where(c => c.attachedRigidbody != null || c is CharacterController).ToList())
+			foreach (Collider a in solids.Where(c => body[c] != null || c is CharacterController).ToList())
 				foreach (Collider b in solids)
 				{
-					if (a == b || a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
+					if (a == b || body[a] != null && body[a] == body[b]) continue;
 					var key = a.id < b.id ? (a, b) : (b, a);
-					if (now.Contains(key) || !a.bounds.Intersects(b.bounds)) continue;
+					if (now.Contains(key) || !box[a].Intersects(box[b])) continue;
 					now.Add(key);
 					if (contacts.Contains(key)) continue;
 					if (a.isTrigger || b.isTrigger) { Deliver(a, "OnTriggerEnter", b); Deliver(b, "OnTriggerEnter", a); }
