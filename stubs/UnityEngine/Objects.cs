@@ -33,7 +33,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { if (obj) Scene.destroyQueue.Add(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
-		public static T FindObjectOfType<T>() where T : Object => Scene.Components().OfType<T>().FirstOrDefault();
 	}
 
 	public class GameObject : Object
@@ -41,7 +40,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, asset;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -77,8 +75,6 @@ namespace UnityEngine
 		public Animation animation => GetComponent<Animation>();
 		public Collider collider => GetComponent<Collider>();
 
-		public void SendMessage(string method, object value = null) => Scene.Send(this, method, value);
-
 		public static GameObject Find(string name) => Find(name, true);
 
 		internal static GameObject Find(string name, bool activeOnly)
@@ -96,7 +92,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Scene.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 	}
 
 	public class Component : Object
@@ -114,7 +109,6 @@ namespace UnityEngine
 		public Camera camera => go.camera;
 		public Animation animation => go.animation;
 		public Collider collider => go.collider;
-		public void SendMessage(string method, object value = null) => go.SendMessage(method, value);
 	}
 
 	public enum Space { World, Self }
@@ -141,12 +135,6 @@ namespace UnityEngine
 				if (was != go.activeInHierarchy) Scene.ActiveChanged(go, !was);
 			}
 		}
-		public void SetParent(Transform p, bool worldPositionStays = true)
-		{
-			if (worldPositionStays) { parent = p; return; }
-			Vector3 lp = localPosition; Quaternion lr = localRotation;
-			parent = p; localPosition = lp; localRotation = lr;
-		}
 
 		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 		public Vector3 position
@@ -162,8 +150,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -225,9 +211,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Scene.StartCoroutine(this, routine);
-		public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
-		public void StopAllCoroutines() => Scene.coroutines.RemoveAll(c => c.owner == this);
-		public void Invoke(string method, float time) => StartCoroutine(Scene.Later(this, method, time));
 		public static void print(object message) => Debug.Log(message);
 	}
 

@@ -10,10 +10,9 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public RigidbodyConstraints constraints;
 		public bool useGravity = true, isKinematic;
-		public float mass = 1, drag;
 	}
 
 	public class Collider : Component
@@ -49,10 +48,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WheelCollider : Collider
-	{
-		public float radius = 0.4f, motorTorque, brakeTorque, steerAngle;
-	}
+	public class WheelCollider : Collider { }
 
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -83,7 +79,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct JointSpring { public float spring, damper, targetPosition; }
+	public struct JointSpring { public float spring, damper; }
 	public struct JointLimits { public float min, max; }
 
 	public class HingeJoint : Component
@@ -99,8 +95,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Vector3 relativeVelocity;
 	}
 
 	public static class Physics

@@ -148,12 +148,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerator Later(MonoBehaviour mb, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(mb, method);
-		}
-
 		static IEnumerable<MonoBehaviour> Running() => Components().OfType<MonoBehaviour>().ToList().Where(mb => !mb.destroyed && mb.enabled && mb.awoken && mb.go.activeInHierarchy);
 
 		internal static void Step()
@@ -239,7 +233,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
-			GameObject go = new GameObject(src.name) { tag = src.tag, layer = src.layer, active = src.active };
+			GameObject go = new GameObject(src.name) { tag = src.tag, active = src.active };
 			Transform st = src.transform, t = go.transform;
 			t.parent = parent;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;

@@ -93,7 +93,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out string v) ? v : defaultValue;
 		public static void SetString(string key, string value) => Set(key, (value ?? "").Replace('\t', ' ').Replace('\n', ' '));
 		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 
 	public static class Random
@@ -102,14 +101,11 @@ namespace UnityEngine
 		public static int seed { set => rng = new System.Random(value); }
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-		public static float value => (float)rng.NextDouble();
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine(message);
-		public static void LogError(object message) => Console.WriteLine(message);
 		public static void LogException(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
 	}
 
@@ -129,7 +125,7 @@ namespace UnityEngine
 	}
 
 	public class YieldInstruction { }
-	public class AsyncOperation : YieldInstruction { public bool isDone => true; public float progress => 1; }
+	public class AsyncOperation : YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 
 	// What the host registered under each path: the game's prefabs and blank placeholders for its art.
@@ -142,8 +138,8 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object => assets.Where(kv => kv.Key.StartsWith(path + "/")).Select(kv => kv.Value).OfType<T>().ToArray();
 	}
 
-	public class Texture : Object { public int width = 1, height = 1; }
-	public class Texture2D : Texture { public Texture2D() { } public Texture2D(int width, int height) { this.width = width; this.height = height; } }
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
@@ -164,7 +160,6 @@ namespace UnityEngine
 			get { if (mats.Length == 0) mats = new[] { new Material() }; return mats[0]; }
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
 		}
-		public Material sharedMaterial { get => material; set => material = value; }
 		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 	}
 
@@ -192,12 +187,11 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500, dopplerLevel = 1;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1, minDistance = 1, dopplerLevel = 1;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
 	}
 
