@@ -163,7 +163,8 @@ public class Player
 			else if (c is Camera cam) parts.Add("fov " + cam.fieldOfView);
 			else if (c is Rigidbody rb) parts.Add("velocity " + rb.velocity + " " + rb.constraints);
 			else if (c is Collider col) parts.Add(col.GetType().Name + (col.enabled ? "" : " (off)"));
-			else if (c is MonoBehaviour mb && !(c is UIWidget)) parts.Add(mb.GetType().Name + (mb.enabled ? "" : " (off)"));
+			else if (c is Behaviour b && !(c is UIWidget)) parts.Add(b.GetType().Name + (b.enabled ? "" : " (off)"));
+			else if (c is HingeJoint j) parts.Add("HingeJoint to " + (j.connectedBody != null ? j.connectedBody.name : "none"));
 		}
 		Console.WriteLine(string.Join("; ", parts));
 	}
