@@ -123,6 +123,9 @@ public static class Level
 		Make("TruckSpawnPosition", null, -30, -7, 0);
 		Make("JailTruckSpawnPosition", null, 100, -7, 220);
 		Make("GarageCarSpawnPositionGameObject", null, -2, -7, 40);
+		// Where SpawnDrivableCar leaves a random locked car: east of the start, facing north.
+		Make("CarSpawnSpot_1", null, 8, -7, 2, "CarSpawnSpot_1"); Make("CarSpawnSpot_1", null, 8, -7, 12, "CarSpawnSpot_1");
+		Make("CarSpawnSpot_2", null, 14, -7, 7, "CarSpawnSpot_2");
 		Box(Make("parking_spot_GarageEnter", null, -2, -7, 30), 6, 3, 4, true);
 		Box(Make("parking_spot_CasinoEnter", null, -2, -7, -12), 6, 3, 4, true);
 
@@ -151,8 +154,9 @@ public static class Level
 			Mesh(pw);
 			if (i % 2 == 0)
 			{
-				Box(Make("AI_TR", null, x, -7, z), 8, 4, 8, true);
-				Box(Make("PD_TR", null, x * 1.3f, -7, z * 1.3f), 4, 4, 4, true);
+				// Reached about a turning circle's radius before the corner (cars 12.7 m, walkers 6.4 m)
+				Box(Make("AI_TR", null, x, -7, z), 21, 4, 21, true);
+				Box(Make("PD_TR", null, x * 1.3f, -7, z * 1.3f), 12, 4, 12, true);
 			}
 		}
 		foreach (GameObject parent in new[] { loop, walk })
@@ -412,7 +416,7 @@ public static class Level
 
 	static void RegisterAssets()
 	{
-		Host.Register("Cars/Car_1", Car(1));
+		for (int id = 1; id <= 20; id++) Host.Register("Cars/Car_" + id, Car(id));
 		GameObject pair = Make("TruckTrailerPrefab");
 		GameObject truck = Vehicle("Truck_1", pair);
 		truck.transform.localPosition = new Vector3(0, 0, 6);
@@ -451,7 +455,7 @@ public static class Level
 
 		foreach (string kind in new[] { "Body", "Glass", "Neon", "Wheel" })
 			for (int i = 1; i <= 10; i++) Host.Register("Materials/" + kind + "_" + i, Art<Material>(kind + "_" + i));
-		foreach (int id in new[] { 1, 7 })
+		for (int id = 1; id <= 20; id++)
 			for (int d = 0; d < 13; d++) Host.Register("Decals/Car_" + id + "/Decal_" + d.ToString("00"), Art<Texture2D>("Decal_" + d.ToString("00")));
 	}
 }

@@ -146,6 +146,15 @@ public class Player
 		Step();
 	}
 
+	// A material with its main texture and the customization's decal, where it has them.
+	static string Textured(Material m)
+	{
+		if (m == null) return "none";
+		Texture decal = m.GetTexture("_DecalMap");
+		string maps = string.Join(" ", new[] { m.mainTexture?.name, decal == null ? null : "decal " + decal.name }.Where(t => t != null));
+		return m.name + (maps == "" ? "" : "(" + maps + ")");
+	}
+
 	static void Show(string name)
 	{
 		GameObject go = Named(name);
@@ -157,7 +166,8 @@ public class Player
 			if (c is UILabel l) parts.Add("label \"" + l.text + "\"");
 			else if (c is UISprite s) parts.Add("sprite " + s.spriteName + (s.enabled ? "" : " (off)") + " height " + s.height);
 			else if (c is UITexture t) parts.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none") + " alpha " + t.color.a);
-			else if (c is Renderer r) parts.Add((r.enabled ? "materials " : "hidden materials ") + string.Join(",", r.materials.Select(x => x == null ? "none" : x.mainTexture == null ? x.name : x.name + "(" + x.mainTexture.name + ")")));
+			else if (c is Renderer r) parts.Add((r.enabled ? "materials " : "hidden materials ") + string.Join(",", r.materials.Select(Textured)));
+			else if (c is AudioSource au) parts.Add("sound " + (au.clip != null ? au.clip.name : "none") + (au.isPlaying ? " (playing)" : ""));
 			else if (c is TextMesh tm) parts.Add("text \"" + tm.text + "\"");
 			else if (c is Animation a) parts.Add("animation " + string.Join(",", a.Cast<AnimationState>().Select(x => x.name + (x.enabled ? "(playing)" : "") + " x" + x.speed)));
 			else if (c is Camera cam) parts.Add("fov " + cam.fieldOfView);

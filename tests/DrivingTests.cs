@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -151,6 +152,28 @@ public class DrivingTests : Play
 		Pick(true);
 		Assert.Equal(70f, Lock("LeftLock").y);
 		Assert.Equal(-70f, Lock("RightLock").y);
+	}
+
+	// SpawnDrivableCar leaves a random car on a spawn spot, locked and randomized; picklocked open, it is driven.
+	[Fact]
+	public void SpawnedCarIsLockedRandomizedPicklockedAndDriven()
+	{
+		Started();
+		Do("call Car.SpawnDrivableCar 1 1 5 False", "wait 0.1");
+		Vector3[] spots = GameObject.FindGameObjectsWithTag("CarSpawnSpot_1").Select(s => s.transform.position).ToArray();
+		GameObject car = GameObject.FindGameObjectsWithTag("Player").Single(c => spots.Contains(c.transform.position));
+		Assert.True(car.GetComponent<CarUserControl>().CarLocked);
+		Material body = car.transform.Find("Body").GetComponent<MeshRenderer>().materials[1];
+		Assert.StartsWith("Body_", body.name);
+		Assert.StartsWith("Decal_", body.GetTexture("_DecalMap").name);
+		// Out of car 1, 4 m north, a right turn and 8 m east to the spot at (8, 2).
+		Do("tap EE_Vehicle", "touch 200 250", "wait 1", "touch 300 150", "wait 0.9", "touch 200 250", "wait 2", "untouch", "key Space");
+		Assert.True(Main.Picklocking);
+		for (int i = 0; i < 12 && Main.Picklocking; i++) Pick(true);
+		Assert.False(car.GetComponent<CarUserControl>().CarLocked);
+		Do("key Space", "hold GasButton", "wait 2");
+		Assert.Same(car, Main.TempCar);
+		Assert.True(car.transform.position.z > 8);
 	}
 
 	void StartAlarm()

@@ -172,6 +172,7 @@ public class MenuTests : Play
 	public void StarsAndSpotsLeadToTheLevelCompleteAndSavedProgress()
 	{
 		Started();
+		Do("tap GearBox", "wait 1", "tap GearBox", "wait 1"); // reverse (the front view) and forward (the back view) first
 		Do("hold GasButton", "wait 4");
 		Assert.Equal("1/2", Label("CollectedStarsLabel"));
 		Assert.False(Shown("parking_spot_1_1"));

@@ -10,8 +10,24 @@ public class WorldTests : Play
 	static float Fov => Find("Main Camera").GetComponent<Camera>().fieldOfView;
 	static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
+	// A mover on a square road (corners at +-side) turns right at a corner and comes out on the next side.
+	void TurnsRightAtACorner(Transform[] movers, Func<Transform, bool> turning, float side)
+	{
+		Transform turner = null;
+		for (int i = 0; i < 80 && turner == null; i++) { Do("wait 0.5"); turner = movers.FirstOrDefault(turning); }
+		Assert.NotNull(turner);
+		Vector3 p = turner.position;
+		Assert.True(Mathf.Abs(Mathf.Abs(p.x) - side) < side / 4 && Mathf.Abs(Mathf.Abs(p.z) - side) < side / 4, "turns at a corner, not at " + p);
+		float heading = (float)Math.Floor(turner.eulerAngles.y / 90) * 90;
+		Do("wait 2.5");
+		Assert.False(turning(turner));
+		Assert.Equal((heading + 90) % 360, turner.eulerAngles.y, 1f);
+		p = turner.position;
+		Assert.True(Mathf.Min(Mathf.Abs(Mathf.Abs(p.x) - side), Mathf.Abs(Mathf.Abs(p.z) - side)) < 1, "comes out on its road, not at " + p);
+	}
+
 	[Fact]
-	public void TrafficAndWalkersArePlacedNearThePlayerMoveAndWalkersTurnAtTheCorners()
+	public void TrafficAndWalkersArePlacedNearThePlayerMoveAndTurnRightAtTheCorners()
 	{
 		Started();
 		Do("wait 5");
@@ -22,17 +38,10 @@ public class WorldTests : Play
 		Do("wait 0.1");
 		for (int i = 0; i < movers.Length; i++) Assert.InRange(Vector3.Distance(at[i], movers[i].transform.position), 0.4f, 1.1f);
 
-		PedestrianScript[] walkers = movers.Select(m => m.GetComponent<PedestrianScript>()).Where(p => p != null).ToArray();
-		PedestrianScript turner = null;
-		for (int i = 0; i < 80 && turner == null; i++) { Do("wait 0.5"); turner = walkers.FirstOrDefault(p => p.Turning); }
-		Assert.NotNull(turner);
-		Assert.Equal(1f, turner.dirNum);
-		Vector3 corner = turner.transform.position;
-		Assert.True(Mathf.Abs(Mathf.Abs(corner.x) - 78) < 3 && Mathf.Abs(Mathf.Abs(corner.z) - 78) < 3, "turns at a PD_TR corner, not at " + corner);
-		float heading = (float)Math.Floor(turner.transform.eulerAngles.y / 90) * 90;
-		Do("wait 2.5");
-		Assert.False(turner.Turning);
-		Assert.Equal((heading + 90) % 360, turner.transform.eulerAngles.y, 1f);
+		TurnsRightAtACorner(movers.Where(m => m.tag == "Pedestrian").Select(m => m.transform).ToArray(), t => t.GetComponent<PedestrianScript>().Turning, 78);
+		// Backed up more than 150 m from the road, the traffic is no longer placed anew and reaches the corners.
+		Do("tap GearBox", "hold GasButton", "wait 37", "let GasButton");
+		TurnsRightAtACorner(movers.Where(m => m.tag == "AI").Select(m => m.transform).ToArray(), t => t.GetComponent<CarAI_Basic>().Turning, 60);
 	}
 
 	[Fact]
@@ -80,7 +89,7 @@ public class WorldTests : Play
 	}
 
 	[Fact]
-	public void EnteringTheTruckHitchesTheTrailerClosesTheDoorsAndHidesTheRamp()
+	public void EnteringTheTruckHitchesTheTrailerClosesTheDoorsAndHidesTheRampThenTheTrailerFollowsOverTheStar()
 	{
 		Do("level 2");
 		Started();
@@ -97,6 +106,17 @@ public class WorldTests : Play
 		Assert.True(Find("TruckDoorsClosed").activeSelf);
 		Assert.False(Find("TruckDoorsOpen").activeSelf);
 		Assert.False(Find("TruckRamp").activeSelf);
+
+		// Over the level's one star: the total is the level's, though it started on foot; the trailer follows.
+		Transform hitched = trailer.transform;
+		Do("wait 3", "hold GasButton", "wait 3");
+		Assert.Equal("1/1", Label("CollectedStarsLabel"));
+		Assert.True(hitched.position.z > 10);
+		Assert.Equal(-12f, truck.InverseTransformPoint(hitched.position).z, 0.1f);
+		Do("hold SteeringWheel", "touch 290 150", "wait 1", "let SteeringWheel", "let GasButton");
+		Assert.InRange(truck.eulerAngles.y, 2f, 90f);
+		Assert.Equal(truck.eulerAngles.y, hitched.eulerAngles.y, 0.1f);
+		Assert.Equal(-12f, truck.InverseTransformPoint(hitched.position).z, 0.1f);
 	}
 
 	static string Wheel(GameObject car, int i) => car.transform.Find("Wheel_" + i).Cast<Transform>().Single(t => t.gameObject.activeSelf && t.name != "Hub").name;

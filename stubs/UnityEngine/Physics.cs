@@ -89,6 +89,24 @@ namespace UnityEngine
 		public bool useSpring, useLimits;
 		public JointSpring spring;
 		public JointLimits limits;
+		Rigidbody hitched;
+		Vector3 offset;
+		Quaternion turn;
+
+		// A fixed hitch: the body keeps its place and heading relative to the connected body as when it was connected.
+		internal void Follow()
+		{
+			if (connectedBody == null) return;
+			Transform to = connectedBody.transform;
+			if (hitched != connectedBody)
+			{
+				hitched = connectedBody;
+				offset = Quaternion.Inverse(to.rotation) * (transform.position - to.position);
+				turn = Quaternion.Inverse(to.rotation) * transform.rotation;
+			}
+			transform.position = to.position + to.rotation * offset;
+			transform.rotation = to.rotation * turn;
+		}
 	}
 
 	public class Collision
@@ -115,12 +133,13 @@ namespace UnityEngine
 			return hit.collider != null;
 		}
 
-		// One fixed step: velocities move their bodies, then new overlaps send their messages to both sides.
+		// One fixed step: velocities move their bodies, joints take theirs along, then new overlaps send their messages to both sides.
 		internal static void Simulate()
 		{
 			foreach (Rigidbody rb in Scene.Components().OfType<Rigidbody>().ToList())
 				if (!rb.isKinematic && (rb.constraints & RigidbodyConstraints.FreezePosition) != RigidbodyConstraints.FreezePosition)
 					rb.transform.position += rb.velocity * Time.deltaTime;
+			foreach (HingeJoint j in Scene.Components().OfType<HingeJoint>().ToList()) j.Follow();
 
 			List<Collider> solids = Solids();
 			var box = solids.ToDictionary(c => c, c => c.bounds);

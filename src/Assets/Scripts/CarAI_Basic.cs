@@ -37,8 +37,8 @@ public class CarAI_Basic : MonoBehaviour
                 }
             }
 
-            // Traffic models face -z (MainCarScript places them at the waypoint's y + 180): right is -y
-            float TurnSpeedDeltaTime = -dirNum * TurnSpeed * Time.deltaTime;
+            // A turn about +y is to the right whichever way the model faces (traffic models face -z)
+            float TurnSpeedDeltaTime = dirNum * TurnSpeed * Time.deltaTime;
             if (TurnedAmmount > 86.0f || TurnedAmmount < -86.0f)
                 TurnSpeedDeltaTime = TurnSpeedDeltaTime / 4;
             tmp = transform.rotation.eulerAngles;

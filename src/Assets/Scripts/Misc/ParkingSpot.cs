@@ -37,6 +37,10 @@ public class ParkingSpot : MonoBehaviour
 
 		if (other.gameObject.tag == "Coin")
 		{
+			if (saves.TotalStars == 0)
+			{
+				saves.TotalStars = GameObject.FindGameObjectsWithTag("Coin").Length; // a level that starts on foot: all its stars are still out
+			}
 			saves.StarsCollected++;
 			other.gameObject.SetActive(false);
 			int total = (CoinArray != null && CoinArray.Length > 0) ? CoinArray.Length : saves.TotalStars;

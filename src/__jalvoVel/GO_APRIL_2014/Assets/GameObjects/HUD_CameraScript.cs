@@ -359,6 +359,7 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoTrailerView)
 		{
+			TCO.enabled = false;
 			
 			if (TempCar == null)
 				TempCar = MCS.TempCar;
@@ -433,6 +434,7 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoBack)
 		{
+			TCO.enabled = false;
 			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
 			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
 			
