@@ -7,18 +7,6 @@ using Xunit;
 
 public class MenuTests : Play
 {
-	// What the example prints while it runs the commands.
-	string Out(params string[] lines) => Capture(() => Do(lines));
-
-	static string Capture(Action act, StringWriter log = null)
-	{
-		TextWriter was = Console.Out;
-		log = log ?? new StringWriter();
-		Console.SetOut(log);
-		try { act(); } finally { Console.SetOut(was); }
-		return log.ToString();
-	}
-
 	static bool Shown(string name) => Find(name).activeSelf;
 	static string Texture(string name) => Find(name).GetComponent<UITexture>().mainTexture?.name;
 	static int Pref(string key) => PlayerPrefs.GetInt(key);

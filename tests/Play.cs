@@ -24,6 +24,18 @@ public abstract class Play
 		foreach (string line in lines) Game.Run(line);
 	}
 
+	// What the example prints while it runs the commands.
+	protected string Out(params string[] lines) => Capture(() => Do(lines));
+
+	protected static string Capture(Action act, StringWriter log = null)
+	{
+		TextWriter was = Console.Out;
+		log = log ?? new StringWriter();
+		Console.SetOut(log);
+		try { act(); } finally { Console.SetOut(was); }
+		return log.ToString();
+	}
+
 	protected static GameObject Find(string name) => GameObject.Find(name) ?? Host.Find(name);
 	protected static string Label(string name) => Find(name).GetComponent<UILabel>().text;
 	protected static MainCarScript Main => GameObject.Find("Car").GetComponent<MainCarScript>();

@@ -29,8 +29,7 @@ public class WorldTests : Play
 	[Fact]
 	public void TrafficAndWalkersArePlacedNearThePlayerMoveAndTurnRightAtTheCorners()
 	{
-		Started();
-		Do("wait 5");
+		Assert.DoesNotContain("Exception", Out("wait 6", "tap SkipTutorial_Btn", "wait 5")); // the first walker check comes before the walkers are listed
 		GameObject[] movers = GameObject.FindGameObjectsWithTag("AI").Concat(GameObject.FindGameObjectsWithTag("Pedestrian")).ToArray();
 		Assert.Equal(4, movers.Length);
 		Vector3[] at = movers.Select(m => m.transform.position).ToArray();
@@ -42,6 +41,14 @@ public class WorldTests : Play
 		// Backed up more than 150 m from the road, the traffic is no longer placed anew and reaches the corners.
 		Do("tap GearBox", "hold GasButton", "wait 37", "let GasButton");
 		TurnsRightAtACorner(movers.Where(m => m.tag == "AI").Select(m => m.transform).ToArray(), t => t.GetComponent<CarAI_Basic>().Turning, 60);
+
+		// The one walker waypoint in reach is in sight and nearer than 90 m: the walker out of sight is not placed there.
+		Main.TempCar.transform.position = new Vector3(138, -7, 138);
+		Main.TempCar.transform.rotation = Quaternion.Euler(0, 225, 0);
+		Main.TempCar.rigidbody.velocity = Vector3.zero;
+		Do("wait 0.5", "tap GearBox", "wait 2.5"); // forward: the back view looks at the waypoint
+		movers[2].transform.position = new Vector3(170, -7.4f, 170);
+		Assert.DoesNotContain("Exception", Out("wait 4.1"));
 	}
 
 	[Fact]

@@ -1098,7 +1098,7 @@ public class MainCarScript : MonoBehaviour
                 }
             }
 
-            if (InRangeList.Count > 0)
+            if (InRangeList.Count > 0 && Pedestrian_List != null)
             {
                 yield return null;
                 yield return null;
@@ -1137,7 +1137,7 @@ public class MainCarScript : MonoBehaviour
                                     }
                                 }
 
-                                if (GeometryUtility.TestPlanesAABB(planes, InRangeList[ran].renderer.bounds))
+                                if (InRangeList.Count > 0 && GeometryUtility.TestPlanesAABB(planes, InRangeList[ran].renderer.bounds))
                                 {
                                     if (OnFoot)
                                     {
@@ -1157,6 +1157,7 @@ public class MainCarScript : MonoBehaviour
                                     }
                                 }
                                 #endregion
+                                if (InRangeList.Count == 0) break; // all in reach were in sight and near
                                 ai.GetComponent<PedestrianScript>().enabled = true;
 
                                 ai.GetComponent<PedestrianScript>().Turning = false;
@@ -1320,7 +1321,7 @@ public class MainCarScript : MonoBehaviour
                                         }
                                     }
 
-                                    if (GeometryUtility.TestPlanesAABB(planes, InRangeList[ran].renderer.bounds))
+                                    if (InRangeList.Count > 0 && GeometryUtility.TestPlanesAABB(planes, InRangeList[ran].renderer.bounds))
                                     {
                                         if (OnFoot)
                                         {
@@ -1340,6 +1341,7 @@ public class MainCarScript : MonoBehaviour
                                         }
                                     }
                                     #endregion
+                                    if (InRangeList.Count == 0) break; // all in reach were in sight and near
                                     ai.GetComponent<CarAI_Basic>().enabled = true;
                                     ai.GetComponent<CarAI_Basic>().Crashed = false;
                                     ai.GetComponent<CarAI_Basic>().Turning = false;
