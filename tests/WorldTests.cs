@@ -160,9 +160,10 @@ public class WorldTests : Play
 		Do("call Car_1(Clone).BackToOriginal");
 		Looks(car, 1, 1, "off", "Wheel_1");
 
-		Do("call Car_1(Clone).RandomizeCar", "wait 0.2");
-		// RandomizeCar lights the neon always and shows the wheel list's entry SelectedWheels (Wheel_<n+1>).
-		Looks(car, cu.SelectedPaint, cu.SelectedGlass, "Neon_" + cu.SelectedNeon, "Wheel_" + (cu.SelectedWheels + 1));
+		car.name = "Car_1"; // as a car placed in the scene is named
+		Do("call Car_1.RandomizeCar", "wait 0.2");
+		// RandomizeCar lights the neon always and shows what SetCarCustomization shows for the same choice.
+		Looks(car, cu.SelectedPaint, cu.SelectedGlass, "Neon_" + cu.SelectedNeon, "Wheel_" + cu.SelectedWheels);
 	}
 
 	[Fact]

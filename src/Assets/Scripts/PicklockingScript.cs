@@ -33,7 +33,7 @@ public class PicklockingScript : MonoBehaviour
     }
     
     public void SetDif () {
-        if (int.TryParse(TempCar.name.Substring(4, 2), out CarID))
+        if (TempCar.name.Length > 5 && int.TryParse(TempCar.name.Substring(4, 2), out CarID))
         {
             CarID = CarID;
         }

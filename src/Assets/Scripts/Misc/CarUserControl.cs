@@ -1000,7 +1000,7 @@ public class CarUserControl : MonoBehaviour
 	{
 		Material[] mats = Body.GetComponent<MeshRenderer>().materials;
 		
-		if (int.TryParse(gameObject.name.Substring(4,2), out CarID)){
+		if (gameObject.name.Length > 5 && int.TryParse(gameObject.name.Substring(4,2), out CarID)){
 			CarID = CarID;
 		}else if (int.TryParse(gameObject.name.Substring(4,1), out CarID)){
 			CarID = CarID;
@@ -1021,7 +1021,7 @@ public class CarUserControl : MonoBehaviour
         mats[GlassShaderNum] = Resources.Load("Materials/Glass_" + SelectedGlass) as Material;
 		mats[BodyShaderNum].SetTexture("_DecalMap", null);
 		mats[BodyShaderNum].SetTexture("_DecalMap", APzero);
-        mats[BodyShaderNum].SetTexture("_DecalMap", TPCD[SelectedDecals]);
+        if (SelectedDecals - 1 > 0) mats[BodyShaderNum].SetTexture("_DecalMap", TempCarDecals[SelectedDecals - 1]);
         if (PlayerPrefs.GetInt("HighQualityCars") == 0)
         {
             mats[BodyShaderNum].SetTexture("_Cube", null);
@@ -1044,26 +1044,26 @@ public class CarUserControl : MonoBehaviour
 		
 		FindWheels();
 		DeactivateWheels();
-		WheelList1[SelectedWheels].SetActive(true);
-		WheelList2[SelectedWheels].SetActive(true);
-		WheelList3[SelectedWheels].SetActive(true);
-		WheelList4[SelectedWheels].SetActive(true);
+		WheelList1[SelectedWheels - 1].SetActive(true);
+		WheelList2[SelectedWheels - 1].SetActive(true);
+		WheelList3[SelectedWheels - 1].SetActive(true);
+		WheelList4[SelectedWheels - 1].SetActive(true);
 		yield return null;
 		
 		
 		for (int i = 1; i <= 4; i++) {
 			GameObject TempGO = null;
 			if (i == 1) {
-				TempGO = WheelList1[SelectedWheels];
+				TempGO = WheelList1[SelectedWheels - 1];
 			}
 			if (i == 2) {
-				TempGO = WheelList2[SelectedWheels];
+				TempGO = WheelList2[SelectedWheels - 1];
 			}
 			if (i == 3) {
-				TempGO = WheelList3[SelectedWheels];
+				TempGO = WheelList3[SelectedWheels - 1];
 			}
 			if (i == 4) {
-				TempGO = WheelList4[SelectedWheels];
+				TempGO = WheelList4[SelectedWheels - 1];
 			}
 			
 			
