@@ -11,6 +11,7 @@ public class MenuTests : Play
 	static string Texture(string name) => Find(name).GetComponent<UITexture>().mainTexture?.name;
 	static int Pref(string key) => PlayerPrefs.GetInt(key);
 	static int Today => DateTime.Now.DayOfYear;
+	static int DaysAgo(int n) => DateTime.Now.AddDays(-n).DayOfYear;
 	void Walk(string y, string seconds) => Do("touch 200 " + y, "wait " + seconds, "untouch");
 
 	[Fact]
@@ -81,7 +82,7 @@ public class MenuTests : Play
 		Walk("50", "3.3");
 		Assert.True(Shown("NGUI_CasinoScreen") && Saves.Pause);
 		Assert.Equal("3", Label("SpinsLeft"));
-		Do("tap SpinNow_Btn");
+		Do("tap SpinNow_Btn", "wait 1", "tap SpinNow_Btn"); // the second tap, while it spins, takes no spin
 		Assert.Equal("2", Label("SpinsLeft"));
 		Assert.Equal(2, Pref("CasinoSpin"));
 		for (int s = 0; s < 25 && Label("WinText") == ""; s++) Do("wait 1");
@@ -98,7 +99,7 @@ public class MenuTests : Play
 	[Fact]
 	public void DailyBonusGivesTheDaysRewardAndATapClosesIt()
 	{
-		PlayerPrefs.SetInt("FirstDay", Today - 3);
+		PlayerPrefs.SetInt("FirstDay", DaysAgo(3));
 		PlayerPrefs.SetInt("DailyReward", 2);
 		Do("level 1", "wait 0.1");
 		Assert.True(Shown("DailyBonus"));
@@ -165,9 +166,11 @@ public class MenuTests : Play
 		Assert.Equal("1/2", Label("CollectedStarsLabel"));
 		Assert.False(Shown("parking_spot_1_1"));
 		Assert.True(Shown("parking_spot_1_2"));
-		Do("let GasButton", "hold GasButton", "wait 2", "let GasButton", "wait 5");
+		Do("let GasButton", "hold GasButton", "wait 2", "let GasButton");
+		for (int f = 0; f < 300 && !Shown("GameOverScreen"); f++) Do("wait 0.02");
 		Assert.True(Saves.level_comp && Shown("GameOverScreen"));
-		Assert.InRange(Find("Car Camera Rig1/Pivot/Pivot").transform.localEulerAngles.y, 89f, 95f);
+		Vector3 cam = Find("Car Camera Rig1/Pivot/Pivot").transform.localEulerAngles; // the finish view (58, 92, -50) on every axis
+		Assert.All(new[] { Mathf.DeltaAngle(cam.x, 58), Mathf.DeltaAngle(cam.y, 92), Mathf.DeltaAngle(cam.z, -50) }, d => Assert.InRange(d, -3f, 3f));
 		Assert.Equal(2, Pref("current_lvl"));
 		Assert.Equal(1, Pref("TotalFinishedLevels"));
 	}
@@ -186,10 +189,10 @@ public class MenuTests : Play
 	[Fact]
 	public void DailyBonusOnlyOnItsDayAndOnlyOnce()
 	{
-		PlayerPrefs.SetInt("FirstDay", Today - 2); // day 2, but day 1's reward was not taken
+		PlayerPrefs.SetInt("FirstDay", DaysAgo(2)); // day 2, but day 1's reward was not taken
 		Do("level 1", "wait 0.1");
 		Assert.False(Shown("DailyBonus"));
-		PlayerPrefs.SetInt("FirstDay", Today - 1);
+		PlayerPrefs.SetInt("FirstDay", DaysAgo(1));
 		Do("level 1", "wait 0.1");
 		Assert.Equal(200, Saves.Money);
 		Do("level 1", "wait 0.1");

@@ -61,11 +61,12 @@ public class WorldTests : Play
 		Assert.Equal(20f, Pivot.localEulerAngles.x, 0.1f);
 		Assert.Equal(60f, Fov);
 
-		Do("touch 640 530"); // each 10 px of drag turns the pitch by at most 4 degrees
-		for (int y = 520; y > 250; y -= 10) Do("touch 640 " + y);
+		Do("touch 640 530"); // each 10 px of drag turns the pitch by at most 4 degrees: 16 steps to 84, 2 px to 86, past 88
+		for (int y = 520; y > 360; y -= 10) Do("touch 640 " + y);
+		Do("touch 640 368", "touch 640 358");
 		Assert.Equal(88f, Pivot.eulerAngles.x, 0.1f);
 		Assert.Equal(120f, Fov);
-		for (int y = 250; y < 530; y += 10) Do("touch 640 " + y);
+		for (int y = 368; y < 540; y += 10) Do("touch 640 " + y);
 		Do("untouch");
 		Assert.Equal(20f, Pivot.eulerAngles.x, 0.1f);
 		Assert.Equal(60f, Fov);

@@ -183,7 +183,7 @@ public class WheelOfFortune : MonoBehaviour {
 		CheckForSpin();
 	}
 	
-	void FixedUpdate () {
+	void Update () {
 		
 		if(Finished){
 		BackTim = BackTim + Time.deltaTime;	
@@ -223,7 +223,7 @@ public class WheelOfFortune : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out hit)){
 			if(hit.transform.name == "SpinNow_Btn"){
 				CheckForSpin();
-				if(AllowSpin){
+				if(AllowSpin && !Spinning){
 					PlayerPrefs.SetInt("CasinoSpin", PlayerPrefs.GetInt("CasinoSpin") - 1);
 					SpinsLeftTXT.GetComponent<UILabel>().text = string.Empty + PlayerPrefs.GetInt("CasinoSpin");
 					StartSpin();
@@ -234,7 +234,9 @@ public class WheelOfFortune : MonoBehaviour {
 				CloseCasino();
 			}
 		}
-		
+	}
+	
+	void FixedUpdate () {
 		if(AllowSpin){
 		StarTimer = StarTimer + Time.deltaTime;
 		if(StarTimer > 0.5f){

@@ -28,7 +28,7 @@ public class dailybonus : MonoBehaviour {
 			PlayerPrefs.SetInt("FirstDay", System.DateTime.Now.DayOfYear);
 		}
 		for(int i=1; i<=7; i++){
-			if(PlayerPrefs.GetInt("FirstDay") + i == System.DateTime.Now.DayOfYear && PlayerPrefs.GetInt("DailyReward") == i-1){
+			if(System.DateTime.Now.AddDays(-i).DayOfYear == PlayerPrefs.GetInt("FirstDay") && PlayerPrefs.GetInt("DailyReward") == i-1){
 				PlayerPrefs.SetInt("DailyReward", PlayerPrefs.GetInt("DailyReward") + 1);
 				transform.Find("background").GetComponent<UITexture>().mainTexture = (Texture2D)GetType().GetField("Check_" + i).GetValue(this);
 				SetThisActive = true;

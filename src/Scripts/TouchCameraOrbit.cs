@@ -64,8 +64,8 @@ public class TouchCameraOrbit : MonoBehaviour {
 													delta.x = -MaxSMoveSpeed;
 												}
 												h = horozontalSpeed * delta.x;
-												transform.Rotate(-v, 0, 0, Space.Self);
 												v = verticalSpeed * delta.y;
+												transform.Rotate(-v, 0, 0, Space.Self);
 												transform.Rotate(0, h, 0,  Space.World);
 											}
 										}
@@ -114,8 +114,8 @@ public class TouchCameraOrbit : MonoBehaviour {
 							delta.x = -MaxSMoveSpeed;
 						}
 						h = horozontalSpeed * delta.x;
-						transform.Rotate(-v, 0, 0, Space.Self);
 						v = verticalSpeed * delta.y;
+						transform.Rotate(-v, 0, 0, Space.Self);
 						transform.Rotate(0, h, 0,  Space.World);
 					}
 				}

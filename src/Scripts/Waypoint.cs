@@ -58,13 +58,13 @@ public class Waypoint : MonoBehaviour
 		for (int i = 0; i < ParentGO.transform.childCount; i++) 
 		{
 			TempInt = 0;
-			if (int.TryParse((ParentGO.transform.GetChild(i).name.Substring(transform.name.Length-2)), out TempInt))
+			if (int.TryParse((ParentGO.transform.GetChild(i).name.Substring(ParentGO.transform.GetChild(i).name.Length-2)), out TempInt))
 			{
 				
 			}
 			else
 			{
-				TempInt = int.Parse((ParentGO.transform.GetChild(i).name.Substring(transform.name.Length-1)));
+				TempInt = int.Parse((ParentGO.transform.GetChild(i).name.Substring(ParentGO.transform.GetChild(i).name.Length-1)));
 			}
 			
 			if (TempInt == WaypointID+1)

@@ -195,7 +195,7 @@ public class MainCarScript : MonoBehaviour
     Plane[] planes;
     float TrafficCheckTimer = 3.0f;
     float PedestrianCheckTimer = 1.5f;
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyDown(KeyCode.Space))
         {
@@ -209,8 +209,10 @@ public class MainCarScript : MonoBehaviour
                 EnterVehicle();
             }
         }
+    }
 
-
+    void FixedUpdate()
+    {
         if (GameHasTraffic)
         {
             TrafficCheckTimer += Time.deltaTime;

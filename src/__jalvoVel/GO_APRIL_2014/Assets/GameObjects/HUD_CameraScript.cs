@@ -160,7 +160,7 @@ public class HUD_CameraScript : MonoBehaviour
 	
 	private bool RoughlyEqual(float a, float b, float num = 1.5f)
 	{
-		return (Mathf.Abs(a - b) < num);
+		return (Mathf.Abs(Mathf.DeltaAngle(a, b)) < num);
 	}
 	
 	// Update is called once per frame
@@ -193,10 +193,7 @@ public class HUD_CameraScript : MonoBehaviour
 		{
 			resetWheel();
 		}	
-	}
 
-	void FixedUpdate()
-	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (saves.Pause) 
@@ -221,7 +218,10 @@ public class HUD_CameraScript : MonoBehaviour
 			}
 			ClickSoundSource.PlayOneShot(ClickSound);
 		}
-		
+	}
+
+	void FixedUpdate()
+	{
 		if ((GAMESETTINGS != null) && GAMESETTINGS.GetComponent<GameSettings>().ChangeFieldOfViewSwitch)
 		{
 			ChangeCameraFieldOfView();
@@ -240,7 +240,7 @@ public class HUD_CameraScript : MonoBehaviour
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.z, PosFinish.z)) 
 				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFinish.z, CamSpeed / 6 ));
 			
-			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosFinish.x, 3.0f)) || (RoughlyEqual(Cam.transform.localEulerAngles.y, PosFinish.y, 3.0f)) || (RoughlyEqual(Cam.transform.localEulerAngles.z, PosFinish.z, 3.0f)))
+			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosFinish.x, 3.0f)) && (RoughlyEqual(Cam.transform.localEulerAngles.y, PosFinish.y, 3.0f)) && (RoughlyEqual(Cam.transform.localEulerAngles.z, PosFinish.z, 3.0f)))
 			{				
 				if (!ShowEndScreenOnce)
 				{
