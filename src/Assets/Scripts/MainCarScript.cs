@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WelnoliaLoadingScreen;
-using System.Collections.Generic;
-using System.Linq;
 
 public class MainCarScript : MonoBehaviour
 {

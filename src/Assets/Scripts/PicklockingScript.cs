@@ -35,11 +35,9 @@ public class PicklockingScript : MonoBehaviour
     public void SetDif () {
         if (TempCar.name.Length > 5 && int.TryParse(TempCar.name.Substring(4, 2), out CarID))
         {
-            CarID = CarID;
         }
         else if (int.TryParse(TempCar.name.Substring(4, 1), out CarID))
         {
-            CarID = CarID;
         }
 
         if (CarID <= 5) {

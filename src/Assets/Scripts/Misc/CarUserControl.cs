@@ -273,9 +273,7 @@ public class CarUserControl : MonoBehaviour
 		}
 
 		if (gameObject.name.Length > 5 && int.TryParse(gameObject.name.Substring(4,2), out CarID)){
-			CarID = CarID;
 		}else if (int.TryParse(gameObject.name.Substring(4,1), out CarID)){
-			CarID = CarID;
 		}else if(gameObject.name.Substring(0, 5) != "Truck"){
 			CarID = int.Parse(gameObject.name.Substring(4,1));
 		}
@@ -1001,9 +999,7 @@ public class CarUserControl : MonoBehaviour
 		Material[] mats = Body.GetComponent<MeshRenderer>().materials;
 		
 		if (gameObject.name.Length > 5 && int.TryParse(gameObject.name.Substring(4,2), out CarID)){
-			CarID = CarID;
 		}else if (int.TryParse(gameObject.name.Substring(4,1), out CarID)){
-			CarID = CarID;
 		}
 		
 		FindDecals(CarID);
