@@ -94,7 +94,6 @@ public class MainCarScript : MonoBehaviour
         PCFW = this.transform.Find("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>();
         PlayerPrefs.SetInt("ActivateFlashBack", 0);
         PlayerPrefs.SetInt("PopOpen", 0);
-         GameObject CarMaterialParent = GameObject.Find("CAR_MATERIALS");
         GameSettings = GameObject.Find("GAME_SETTINGS");
         LevelObjects = GameObject.Find("LevelObjects");
         ParkingSpotArray = GameObject.FindGameObjectsWithTag("ParkingSpot");
@@ -370,8 +369,6 @@ public class MainCarScript : MonoBehaviour
         OnFoot = true;
 
         
-		    GameObject PivotObj = GameObject.Find("Car Camera Rig1").transform.Find("Pivot").gameObject;
-				GameObject PivotObj2 = GameObject.Find("Car Camera Rig1").transform.Find("Pivot").transform.Find("Pivot").gameObject;
  				
  				CameraFunction("Back");
     }
@@ -979,7 +976,6 @@ public class MainCarScript : MonoBehaviour
         GameObject.Find("ScoreCounterScript").GetComponent<score_counter>().AmmountOfSecondsForCountDown = 300;
         GameObject.Find("ScoreCounterScript").GetComponent<score_counter>().enabled = false;
         PlayerPrefs.SetString("PreviousScene", Application.loadedLevelName);
-        GameObject GetUI = GameObject.Find("UI Root");
         PlayerPrefs.SetInt("LoadSceneNumber", 4);
         GameObject NGUI_TMPLoadingScreen = GameObject.Find("NGUI_LoadingUP");
         NGUI_TMPLoadingScreen.GetComponent<LoadingScreen>().OpenClose(2);
@@ -1022,7 +1018,6 @@ public class MainCarScript : MonoBehaviour
 
     GameObject GetClosestObject(GameObject[] Objects)
     {
-        float distance = Mathf.Infinity;
         GameObject ClosestObject = null;
 				
         foreach (GameObject go in Objects)
@@ -1036,7 +1031,6 @@ public class MainCarScript : MonoBehaviour
                 if (curDistance < 2f)
                 {
                     ClosestObject = go;
-                    distance = curDistance;
                     break;
                 }
             }
@@ -1053,7 +1047,6 @@ public class MainCarScript : MonoBehaviour
         {
             foreach (GameObject wp in WaypointListPedestrian)
             {
-                Vector3 diff = Vector3.zero;
                 float curDistance = 0f;
                 if (OnFoot)
                 {
@@ -1208,8 +1201,6 @@ public class MainCarScript : MonoBehaviour
 
                     foreach (GameObject wp in WaypointList)
                     {
-                        Vector3 diff = Vector3.zero;
-                        Vector3 diff2 = Vector3.zero;
                         float curDistance = 0f;
                 
                         if (TempTrailer != null)

@@ -93,7 +93,6 @@ public class PauseMenuScript : MonoBehaviour {
                 }
 
                 if (hit.transform.name == "select_btn") { //back to level selection screen
-                    GameObject uiroot = GameObject.Find("UI Root");
                     PlayerPrefs.SetInt("LoadSceneNumber", 2);
                     GameObject NGUILoadingScreen = GameObject.Find("NGUI_LoadingUP");
                     NGUILoadingScreen.GetComponent<LoadingScreen>().OpenClose(2);
@@ -104,7 +103,6 @@ public class PauseMenuScript : MonoBehaviour {
                 }
 
                 if (hit.transform.name == "customize_btn") { //go to garage
-                    GameObject uiroot = GameObject.Find("UI Root");
                     PlayerPrefs.SetInt("LoadSceneNumber", 1);
                     GameObject NGUILoadingScreen = GameObject.Find("NGUI_LoadingUP");
                     NGUILoadingScreen.GetComponent<LoadingScreen>().OpenClose(2);
@@ -112,7 +110,6 @@ public class PauseMenuScript : MonoBehaviour {
 
                 if (hit.transform.name == "replay_btn") { //replay level
                     PlayerPrefs.SetString("PreviousScene", Application.loadedLevelName);
-                    GameObject uiroot = GameObject.Find("UI Root");
                     PlayerPrefs.SetInt("LoadSceneNumber", 4);
                     GameObject NGUILoadingScreen = GameObject.Find("NGUI_LoadingUP");
                     NGUILoadingScreen.GetComponent<LoadingScreen>().OpenClose(2);

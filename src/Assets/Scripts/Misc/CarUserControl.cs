@@ -573,11 +573,6 @@ public class CarUserControl : MonoBehaviour
         PlayerPrefs.SetInt("Car_" + CarID + "SelectedGlass", SelectedGlass);
         PlayerPrefs.SetInt("Car_" + CarID + "SelectedNeon", SelectedNeon);
 
-        CustomizeMenu CustomizeMenu = null;
-        if (GameObject.Find("CustomizeMenuScript") != null){
-            CustomizeMenu = GameObject.Find("CustomizeMenuScript").GetComponent<CustomizeMenu>();
-        }
-
         for (I = 1; I <= 10; I++)
         {
             PlayerPrefs.SetInt("Car_" + CarID + "Bought_Paint_" + I, (bool)this.GetType().GetField("Bought_Paint_" + I).GetValue(this) ? 1 : 0); //Paint
