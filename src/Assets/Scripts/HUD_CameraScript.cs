@@ -18,19 +18,19 @@ public class HUD_CameraScript : MonoBehaviour
 	public bool GotoStartBack = false;
 	public bool GotoGarage = false;
 
-	private UnityEngine.Vector3 PosTop = new UnityEngine.Vector3(54.5f, 0, 0);
-	private UnityEngine.Vector3 PosTop2 = new UnityEngine.Vector3(54.5f, 0, 180);
-	private UnityEngine.Vector3 PosLeft = new UnityEngine.Vector3(30, 65, 320);
-	private UnityEngine.Vector3 PosRight = new UnityEngine.Vector3(30, 290, 40);
-	private UnityEngine.Vector3 PosBack = new UnityEngine.Vector3(0, 0, 0);
-	private UnityEngine.Vector3 PosFront = new UnityEngine.Vector3(60, 180, 0);
-	private UnityEngine.Vector3 PosFinish = new UnityEngine.Vector3(58, 92, -50);
-	private UnityEngine.Vector3 PosTrailerView = new UnityEngine.Vector3(5, 45, 332);
-	private UnityEngine.Vector3 PosTrailerView2 = new UnityEngine.Vector3(48, 243, 32);
-	[HideInInspector] public UnityEngine.Vector3 PosGarage = new UnityEngine.Vector3(0, 0, 0);
+	private Vector3 PosTop = new Vector3(54.5f, 0, 0);
+	private Vector3 PosTop2 = new Vector3(54.5f, 0, 180);
+	private Vector3 PosLeft = new Vector3(30, 65, 320);
+	private Vector3 PosRight = new Vector3(30, 290, 40);
+	private Vector3 PosBack = new Vector3(0, 0, 0);
+	private Vector3 PosFront = new Vector3(60, 180, 0);
+	private Vector3 PosFinish = new Vector3(58, 92, -50);
+	private Vector3 PosTrailerView = new Vector3(5, 45, 332);
+	private Vector3 PosTrailerView2 = new Vector3(48, 243, 32);
+	[HideInInspector] public Vector3 PosGarage = new Vector3(0, 0, 0);
 	
 	[HideInInspector] public float CamSpeed = 0.15f;
-	[HideInInspector] public UnityEngine.Vector3 StartCamPosition = new UnityEngine.Vector3(77,180,360);
+	[HideInInspector] public Vector3 StartCamPosition = new Vector3(77,180,360);
 	
 	private GameObject TempCar;
 	public GameObject PauseMenu;
@@ -41,9 +41,9 @@ public class HUD_CameraScript : MonoBehaviour
 	
 	public int CarThrottle = 0;
 
-	public UnityEngine.Vector3 Tend;	
+	public Vector3 Tend;	
 	public GameObject NGUIwheel;			// steering wheel widget. Used for calculation of rotation speed
-	public UnityEngine.Camera UIcam; 		// Camera showing the NGUI widgets
+	public Camera UIcam; 		// Camera showing the NGUI widgets
 	
 	public GameObject GarageMiddleLayer;
 	public GameObject GarageTopLayer;
@@ -63,7 +63,7 @@ public class HUD_CameraScript : MonoBehaviour
 	private bool CamMovingCenter = false;
 	private bool ShowEndScreenOnce = false;
 	
-	private UnityEngine.Vector3 wheelCenter;		// Calculated center of the wheel
+	private Vector3 wheelCenter;		// Calculated center of the wheel
 	private float wheelAngle;				// actual angle of the steering wheel
 	public float wheelAngleMax = 500.0f;		// Limit of the rotation (In both ways)
 	
@@ -112,7 +112,7 @@ public class HUD_CameraScript : MonoBehaviour
 	private AudioSource SetUpEngineAudioSource(AudioClip clip, float vol = 0.5f)
 	{
 		// create the new audio source component on the game object and set up its properties
-		AudioSource source = UnityEngine.Camera.main.gameObject.AddComponent<AudioSource>();
+		AudioSource source = Camera.main.gameObject.AddComponent<AudioSource>();
 		source.clip = clip;
 		source.volume = vol;
 		source.loop = false;
@@ -168,7 +168,7 @@ public class HUD_CameraScript : MonoBehaviour
 	{
 		if (IsSteering)
 		{
-			foreach(UnityEngine.Touch touch in Input.touches)
+			foreach(Touch touch in Input.touches)
 			{
 				if (touch.fingerId == SteeringWheelTouchID)
 				{
@@ -232,13 +232,13 @@ public class HUD_CameraScript : MonoBehaviour
 			TempCar = MCS.TempCar;
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.x, PosFinish.x)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFinish.x, CamSpeed / 6 ), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFinish.x, CamSpeed / 6 ), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.y, PosFinish.y)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFinish.y, CamSpeed / 6 ), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFinish.y, CamSpeed / 6 ), Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.z, PosFinish.z)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFinish.z, CamSpeed / 6 ));
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFinish.z, CamSpeed / 6 ));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosFinish.x, 3.0f)) && (RoughlyEqual(Cam.transform.localEulerAngles.y, PosFinish.y, 3.0f)) && (RoughlyEqual(Cam.transform.localEulerAngles.z, PosFinish.z, 3.0f)))
 			{				
@@ -255,16 +255,16 @@ public class HUD_CameraScript : MonoBehaviour
 			TCO.enabled = false;
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.x, PosTrailerView.x)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView.x, CamSpeed / 3), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView.x, CamSpeed / 3), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.y, PosTrailerView.y)) 
 			{
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
 			}
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.z, PosTrailerView.z)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView.z, CamSpeed / 3));
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView.z, CamSpeed / 3));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosTrailerView.x))) 
 			{
@@ -283,16 +283,16 @@ public class HUD_CameraScript : MonoBehaviour
 		{
 			TCO.enabled = false;
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.x, PosBack.x)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed / 3), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed / 3), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.y, PosBack.y)) 
 			{
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed / 3), Cam.transform.localEulerAngles.z);
 			}
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.z, PosBack.z)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed / 3));
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed / 3));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosBack.x))) 
 			{
@@ -315,13 +315,13 @@ public class HUD_CameraScript : MonoBehaviour
 			TempCar = MCS.TempCar;
 
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.x, PosTop.x)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTop.x, CamSpeed), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTop.x, CamSpeed), Cam.transform.localEulerAngles.y, Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.y, PosTop.y)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTop.y, CamSpeed), Cam.transform.localEulerAngles.z);
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTop.y, CamSpeed), Cam.transform.localEulerAngles.z);
 			
 			if (!RoughlyEqual(Cam.transform.localEulerAngles.z, PosTop.z)) 
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTop.z, CamSpeed));
+				Cam.transform.localEulerAngles = new Vector3(Cam.transform.localEulerAngles.x, Cam.transform.localEulerAngles.y, Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTop.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosTop.x))) 
 			{
@@ -342,7 +342,7 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoTopSide)
 		{
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTop2.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTop2.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTop2.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTop2.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTop2.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTop2.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosTop2.x))) 
 			{
@@ -366,7 +366,7 @@ public class HUD_CameraScript : MonoBehaviour
 			
 			if(TempCar.GetComponent<CarController>().GearMode == 1)
 			{
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView.z, CamSpeed));
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView.z, CamSpeed));
 			
 				if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosTrailerView.x))) 
 				{
@@ -382,7 +382,7 @@ public class HUD_CameraScript : MonoBehaviour
 			}
 			else if(TempCar.GetComponent<CarController>().GearMode == 2)
 			{
-				Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView2.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView2.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView2.z, CamSpeed));
+				Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosTrailerView2.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosTrailerView2.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosTrailerView2.z, CamSpeed));
 			
 				if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosTrailerView2.x))) 
 				{
@@ -400,7 +400,7 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoLeft)
 		{
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosLeft.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosLeft.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosLeft.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosLeft.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosLeft.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosLeft.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosLeft.x))) 
 			{
@@ -417,7 +417,7 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoRight)
 		{
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosRight.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosRight.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosRight.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosRight.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosRight.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosRight.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosRight.x))) 
 			{
@@ -435,8 +435,8 @@ public class HUD_CameraScript : MonoBehaviour
 		if (GotoBack)
 		{
 			TCO.enabled = false;
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosBack.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosBack.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosBack.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosBack.x))) 
 			{
@@ -453,8 +453,8 @@ public class HUD_CameraScript : MonoBehaviour
 		
 		if (GotoFront)
 		{
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFront.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFront.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFront.z, CamSpeed));
-			Cam.transform.localEulerAngles = new UnityEngine.Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFront.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFront.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFront.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFront.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFront.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFront.z, CamSpeed));
+			Cam.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(Cam.transform.localEulerAngles.x, PosFront.x, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.y, PosFront.y, CamSpeed), Mathf.LerpAngle(Cam.transform.localEulerAngles.z, PosFront.z, CamSpeed));
 			
 			if ((RoughlyEqual(Cam.transform.localEulerAngles.x, PosFront.x))) 
 			{
@@ -610,7 +610,7 @@ public class HUD_CameraScript : MonoBehaviour
 	{
 		IsSteering = true;
 		
-		foreach(UnityEngine.Touch touch in Input.touches)
+		foreach(Touch touch in Input.touches)
 		{
 			if (touch.phase == TouchPhase.Began) 
 			{
@@ -893,7 +893,7 @@ public class HUD_CameraScript : MonoBehaviour
 	
 	private void doSteeringWidgetRotation()
 	{
-		NGUIwheel.transform.rotation = UnityEngine.Quaternion.Euler(0.0f, 0.0f, wheelAngle);
+		NGUIwheel.transform.rotation = Quaternion.Euler(0.0f, 0.0f, wheelAngle);
 		
 		if (wheelAngle != 0)
 		{
@@ -953,11 +953,11 @@ public class HUD_CameraScript : MonoBehaviour
 	{
 		if (Cam.transform.eulerAngles.x > 60)
 		{
-			UnityEngine.Camera.main.GetComponent<UnityEngine.Camera>().fieldOfView = 120;
+			Camera.main.fieldOfView = 120;
 		}
 		else 
 		{
-			UnityEngine.Camera.main.GetComponent<UnityEngine.Camera>().fieldOfView = 60;
+			Camera.main.fieldOfView = 60;
 		}
 	}
 }

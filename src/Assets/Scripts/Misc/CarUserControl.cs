@@ -1058,10 +1058,10 @@ public class CarUserControl : MonoBehaviour
 			}
 			
 			
-			TempGO.gameObject.GetComponent<MeshRenderer>().material = Resources.Load("Materials/Wheel_" + SelectedWheelsColor) as Material;
+			TempGO.GetComponent<MeshRenderer>().material = Resources.Load("Materials/Wheel_" + SelectedWheelsColor) as Material;
             if (PlayerPrefs.GetInt("HighQualityCars") == 0)
             {
-                TempGO.gameObject.GetComponent<MeshRenderer>().material.SetTexture("_Cube", null);
+                TempGO.GetComponent<MeshRenderer>().material.SetTexture("_Cube", null);
                 TempGO.GetComponent<RenderCubemapReflection>().enabled = false;
             }
 			else
