@@ -33,7 +33,7 @@ public class DrivingTests : Play
 	static Vector3 Lock(string name) => Find(name).transform.localPosition;
 	static bool Shown(string name) => Find(name).activeSelf;
 
-	// Job 2: gas forward, brake slows and lights the flares, the wheel steers, reverse once stopped.
+	// Gas forward, brake slows and lights the flares, the wheel steers, reverse once stopped.
 	[Fact]
 	public void GasBrakeWheelAndGearDriveTheCar()
 	{
@@ -69,7 +69,7 @@ public class DrivingTests : Play
 		Assert.Equal("gearboxGo", Gear);
 	}
 
-	// Job 3: out beside the car with the joystick, back in, and a locked car starts picklocking.
+	// Out beside the car with the joystick, back in, and a locked car starts picklocking.
 	[Fact]
 	public void LeaveEnterAndTryALockedCar()
 	{
@@ -89,7 +89,7 @@ public class DrivingTests : Play
 		Assert.True(Main.OnFoot);
 	}
 
-	// Job 4: a full push runs, a small one walks, sideways turns, no touch idles.
+	// A full push runs, a small one walks, sideways turns, no touch idles.
 	[Fact]
 	public void JoystickWalksRunsAndTurnsTheCharacter()
 	{
@@ -110,7 +110,7 @@ public class DrivingTests : Play
 		Assert.Equal(p, Walker.transform.position);
 	}
 
-	// Job 5: the exit button closes the screen; tapping the lit button opens both locks and unlocks the car.
+	// The exit button closes the screen; tapping the lit button opens both locks and unlocks the car.
 	[Fact]
 	public void TappingTheLitButtonUnlocksTheCar()
 	{
@@ -186,7 +186,7 @@ public class DrivingTests : Play
 		Pick(false);
 	}
 
-	// Job 6: three wrong picks start the 300 s alarm; the pause menu's lose-cops item ends it.
+	// Three wrong picks start the 300 s alarm; the pause menu's lose-cops item ends it.
 	[Fact]
 	public void WrongPicksStartTheAlarmAndLoseCopsEndsIt()
 	{
@@ -227,7 +227,7 @@ public class DrivingTests : Play
 		Assert.Equal(0, PlayerPrefs.GetInt("JailSpawn"));
 	}
 
-	// Job 21: the light button switches the car's lights off and on.
+	// The light button switches the car's lights off and on.
 	[Fact]
 	public void LightButtonSwitchesTheLights()
 	{

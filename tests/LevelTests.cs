@@ -3,7 +3,7 @@ using Xunit;
 
 public class LevelTests : Play
 {
-	// Job 1: the level's vehicle on its start spot, the labels, only the first spot, music, tutorial, the swing.
+	// The level's vehicle on its start spot, the labels, only the first spot, music, tutorial, the swing.
 	[Fact]
 	public void LevelStartsWithTheCarOnItsSpotTheLabelsAndTheCameraSwing()
 	{

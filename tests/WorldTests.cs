@@ -152,11 +152,11 @@ public class WorldTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("Car_1Bought_Paint_3"));
 
 		cu.SelectedPaint = 3; cu.SelectedGlass = 4; cu.SelectedNeon = 5; cu.SelectedWheels = 6;
-		Saves.LicensePlate = "JOB 18";
+		Saves.LicensePlate = "PARK 18";
 		Do("call Car_1(Clone).SetCarCustomization");
 		Looks(car, 3, 4, "Neon_5", "Wheel_6");
-		Assert.Equal("JOB 18", car.transform.Find("LicensePlateFront/TXT").GetComponent<TextMesh>().text);
-		Assert.Equal("JOB 18", car.transform.Find("LicensePlateBack/TXT").GetComponent<TextMesh>().text);
+		Assert.Equal("PARK 18", car.transform.Find("LicensePlateFront/TXT").GetComponent<TextMesh>().text);
+		Assert.Equal("PARK 18", car.transform.Find("LicensePlateBack/TXT").GetComponent<TextMesh>().text);
 
 		Do("call Car_1(Clone).BackToOriginal");
 		Looks(car, 1, 1, "off", "Wheel_1");
