@@ -56,7 +56,7 @@ public class WheelOfFortune : MonoBehaviour {
 	public AudioClip WheelOfFortuneFinishSound;
 	public AudioSource WheelOfFortuneSource;
 		
-	AudioSource SetUpEngineAudioSource(AudioClip clip) {
+	AudioSource SetUpAudioSource(AudioClip clip) {
         AudioSource newAudio = Camera.main.gameObject.AddComponent<AudioSource>();
         newAudio.clip = clip;
         newAudio.volume = 0.5f;
@@ -90,7 +90,7 @@ public class WheelOfFortune : MonoBehaviour {
 	
 	void Start () {
 		
-		WheelOfFortuneSource = SetUpEngineAudioSource(WheelOfFortuneSound);
+		WheelOfFortuneSource = SetUpAudioSource(WheelOfFortuneSound);
 		
 		SpinsLeftTXT = GameObject.Find("SpinsLeft");
 		WinTXT = GameObject.Find("WinText");

@@ -10,7 +10,7 @@ public class dailybonus : MonoBehaviour {
     public AudioClip BuySound;
     public AudioSource BuySoundSource;
 
-    AudioSource SetUpEngineAudioSource(AudioClip clip, float vol = 0.5f)
+    AudioSource SetUpAudioSource(AudioClip clip, float vol = 0.5f)
     {
         AudioSource newAudio = Camera.main.gameObject.AddComponent<AudioSource>();
         newAudio.clip = clip;
@@ -22,7 +22,7 @@ public class dailybonus : MonoBehaviour {
     }
 	// Use this for initialization
 	void Start () {
-        BuySoundSource = SetUpEngineAudioSource(BuySound, 0.5f);
+        BuySoundSource = SetUpAudioSource(BuySound, 0.5f);
 		SetThisActive = false;
 		if(!PlayerPrefs.HasKey("FirstDay")){
 			PlayerPrefs.SetInt("FirstDay", System.DateTime.Now.DayOfYear);

@@ -109,7 +109,7 @@ public class HUD_CameraScript : MonoBehaviour
 	private AudioSource SwitchGearSource;
 	private AudioSource SwitchGearCrackSource;
 	
-	private AudioSource SetUpEngineAudioSource(AudioClip clip, float vol = 0.5f)
+	private AudioSource SetUpAudioSource(AudioClip clip, float vol = 0.5f)
 	{
 		// create the new audio source component on the game object and set up its properties
 		AudioSource source = Camera.main.gameObject.AddComponent<AudioSource>();
@@ -129,16 +129,16 @@ public class HUD_CameraScript : MonoBehaviour
 	// Start is called once before the first execution of Update after the MonoBehaviour is created
 	void Start()
 	{		
-		BuySoundSource = SetUpEngineAudioSource(BuySound, 0.5f);
-		ClickSoundSource = SetUpEngineAudioSource(ClickSound, 0.5f);
-		POPSoundSource = SetUpEngineAudioSource(POPSound, 0.5f);
-		StarSoundSource = SetUpEngineAudioSource(StarSound, 0.5f);
-		SwitchGearSource = SetUpEngineAudioSource(SwitchGear, 0.5f);
-		SwitchGearCrackSource = SetUpEngineAudioSource(SwitchGearCrack, 0.1f);
-		CarCrashSource = SetUpEngineAudioSource(CarCrash, 0.5f);
-		FinishSoundSource1 = SetUpEngineAudioSource(FinishSound1, 0.5f);
-		FinishSoundSource2 = SetUpEngineAudioSource(FinishSound2, 0.5f);
-		FinishSoundSource3 = SetUpEngineAudioSource(FinishSound3, 0.5f);
+		BuySoundSource = SetUpAudioSource(BuySound, 0.5f);
+		ClickSoundSource = SetUpAudioSource(ClickSound, 0.5f);
+		POPSoundSource = SetUpAudioSource(POPSound, 0.5f);
+		StarSoundSource = SetUpAudioSource(StarSound, 0.5f);
+		SwitchGearSource = SetUpAudioSource(SwitchGear, 0.5f);
+		SwitchGearCrackSource = SetUpAudioSource(SwitchGearCrack, 0.1f);
+		CarCrashSource = SetUpAudioSource(CarCrash, 0.5f);
+		FinishSoundSource1 = SetUpAudioSource(FinishSound1, 0.5f);
+		FinishSoundSource2 = SetUpAudioSource(FinishSound2, 0.5f);
+		FinishSoundSource3 = SetUpAudioSource(FinishSound3, 0.5f);
 		
 		wheelCenter 		= UIcam.WorldToScreenPoint(NGUIwheel.GetComponent<UIWidget>().worldCenter); 	
 		

@@ -172,8 +172,8 @@ public class MainCarScript : MonoBehaviour
             saves.TotalStars = TempCar.GetComponent<ParkingSpot>().CoinArray.Length;
             TempCar.GetComponent<ParkingSpot>().StarsFound = TempCar.GetComponent<ParkingSpot>().CoinArray.Length;
             
-            GameObject h1 = GameObject.Find("CollectedStarsLabel");
-            h1.GetComponent<UILabel>().text = saves.StarsCollected.ToString() + "/" + TempCar.GetComponent<ParkingSpot>().CoinArray.Length;
+            GameObject CollectedStarsLabel = GameObject.Find("CollectedStarsLabel");
+            CollectedStarsLabel.GetComponent<UILabel>().text = saves.StarsCollected.ToString() + "/" + TempCar.GetComponent<ParkingSpot>().CoinArray.Length;
         }
             
         yield return null;
@@ -250,17 +250,17 @@ public class MainCarScript : MonoBehaviour
     {
         saves.Pause = true;
 
-        GameObject l1 = GameObject.Find("MoneyLabel");
-        l1.GetComponent<UILabel>().text = this.TurnIntToString(saves.Money);
+        GameObject MoneyLabel = GameObject.Find("MoneyLabel");
+        MoneyLabel.GetComponent<UILabel>().text = this.TurnIntToString(saves.Money);
 
-        GameObject l2 = GameObject.Find("LevelLabel");
+        GameObject LevelLabel = GameObject.Find("LevelLabel");
         if (saves.current_lvl < 10)
         {
-            l2.GetComponent<UILabel>().text = "0" + saves.current_lvl;
+            LevelLabel.GetComponent<UILabel>().text = "0" + saves.current_lvl;
         }
         else
         {
-            l2.GetComponent<UILabel>().text = "" + saves.current_lvl;
+            LevelLabel.GetComponent<UILabel>().text = "" + saves.current_lvl;
         }
         saves.TotalLevelsPlayed++;
         saves.save_on_android();
@@ -705,36 +705,36 @@ public class MainCarScript : MonoBehaviour
 
         if (dir == "Back")
         {
-            GameObject t1 = GameObject.Find("UI Root");
-            t1.GetComponent<HUD_CameraScript>().GotoGarage = false;
-            t1.GetComponent<HUD_CameraScript>().GotoBack = true;
-            t1.GetComponent<HUD_CameraScript>().GotoFront = false;
-            t1.GetComponent<HUD_CameraScript>().GotoLeft = false;
-            t1.GetComponent<HUD_CameraScript>().GotoRight = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTop = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
+            GameObject UIRoot = GameObject.Find("UI Root");
+            UIRoot.GetComponent<HUD_CameraScript>().GotoGarage = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoBack = true;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoFront = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoLeft = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoRight = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTop = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
         }
         if (dir == "Front")
         {
-            GameObject t1 = GameObject.Find("UI Root");
-            t1.GetComponent<HUD_CameraScript>().GotoGarage = false;
-            t1.GetComponent<HUD_CameraScript>().GotoBack = false;
-            t1.GetComponent<HUD_CameraScript>().GotoFront = true;
-            t1.GetComponent<HUD_CameraScript>().GotoLeft = false;
-            t1.GetComponent<HUD_CameraScript>().GotoRight = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTop = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
+            GameObject UIRoot = GameObject.Find("UI Root");
+            UIRoot.GetComponent<HUD_CameraScript>().GotoGarage = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoBack = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoFront = true;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoLeft = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoRight = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTop = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
         }
         if (dir == "None")
         {
-            GameObject t1 = GameObject.Find("UI Root");
-            t1.GetComponent<HUD_CameraScript>().GotoGarage = false;
-            t1.GetComponent<HUD_CameraScript>().GotoBack = false;
-            t1.GetComponent<HUD_CameraScript>().GotoFront = false;
-            t1.GetComponent<HUD_CameraScript>().GotoLeft = false;
-            t1.GetComponent<HUD_CameraScript>().GotoRight = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTop = false;
-            t1.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
+            GameObject UIRoot = GameObject.Find("UI Root");
+            UIRoot.GetComponent<HUD_CameraScript>().GotoGarage = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoBack = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoFront = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoLeft = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoRight = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTop = false;
+            UIRoot.GetComponent<HUD_CameraScript>().GotoTrailerView = false;
         }
         if (dir == "Start")
         {

@@ -173,11 +173,11 @@ public class PicklockingScript : MonoBehaviour
 
             }
 
-            Camera cam2 = GameObject.Find("UICamera").camera;
+            Camera cam = GameObject.Find("UICamera").camera;
             RaycastHit hit;
-            Ray ray2 = cam2.ScreenPointToRay(Input.mousePosition);
+            Ray ray = cam.ScreenPointToRay(Input.mousePosition);
 
-            if (Input.GetMouseButtonDown(0) && Physics.Raycast(ray2, out hit))
+            if (Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out hit))
             {
                 if (PlayerPrefs.GetInt("IAP_InstantCarUnlock") > 0) {
                     PlayerPrefs.SetInt("IAP_InstantCarUnlock", PlayerPrefs.GetInt("IAP_InstantCarUnlock") - 1);
