@@ -369,7 +369,6 @@ public class MainCarScript : MonoBehaviour
         OnFoot = true;
 
         
- 				
  				CameraFunction("Back");
     }
 
